@@ -45,7 +45,7 @@ public class SceneTitle : MonoBehaviour
 			if(temp.Chosen)
 			{
 				targetScene = temp.MyTarget;
-				if(temp.MyTargetType == ButtonControl.TargetType.SceneLoad)
+				if(temp.MyTargetType == ButtonControl.TargetType.Scene)
 				{
 					for( int j = 0; j < Leavers.Length; j++)
 					{
