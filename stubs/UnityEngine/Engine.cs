@@ -25,6 +25,8 @@ namespace UnityEngine
         /// <summary>What the frames played or opened: "sound: clip" and "open: url" lines.</summary>
         public static readonly List<string> Output = new List<string>();
         public static string SceneName { get; private set; }
+        /// <summary>The exceptions that scripts threw, logged as Unity does.</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
 
         /// <summary>Every live object, in the order it was made.</summary>
         public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
@@ -42,11 +44,12 @@ namespace UnityEngine
         /// <summary>Starts afresh: every object goes, even those kept across loads, and the scene is loaded.</summary>
         public static void Boot(string sceneName)
         {
-            foreach (GameObject o in objects) o.destroyed = true;
+            foreach (GameObject o in objects.ToList()) Kill(o);
             objects.Clear();
             invokes.Clear();
             destroyQueue.Clear();
             Output.Clear();
+            Exceptions.Clear();
             Input.Clear();
             Load(sceneName);
             EndFrame();
@@ -54,8 +57,8 @@ namespace UnityEngine
 
         static void Load(string sceneName)
         {
-            foreach (GameObject o in objects)
-                if (!o.keepOnLoad && (o.transform.parent == null || !Root(o).keepOnLoad)) o.destroyed = true;
+            foreach (GameObject o in objects.ToList())
+                if (!Root(o).keepOnLoad) Kill(o);
             objects.RemoveAll(o => o.destroyed);
             invokes.RemoveAll(c => c.target.gameObject.destroyed);
             SceneName = sceneName;
@@ -155,7 +158,6 @@ namespace UnityEngine
             o.destroyed = true;
             foreach (Component c in o.components) c.destroyed = true;
             foreach (Transform child in o.transform.children) Kill(child.gameObject);
-            o.transform.SetParent(null);
         }
 
         public static void MouseDown(Vector2 point) { Input.Queue(point, down: true); }

@@ -161,7 +161,13 @@ namespace UnityEngine
                     info = t.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 methods[(GetType(), method)] = info;
             }
-            info?.Invoke(this, null);
+            try { info?.Invoke(this, null); }
+            catch (TargetInvocationException e)
+            {
+                // As in Unity, an exception in a script is logged and the game goes on.
+                Engine.Exceptions.Add(e.InnerException);
+                Debug.LogError(e.InnerException);
+            }
         }
     }
 

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Drives the program as a user does: the host's scenes and its typed commands.
+/// </summary>
+static class Play
+{
+	/// <summary>
+	/// A first run: no saved preferences, the host's scenes, the given scene loaded.
+	/// </summary>
+	public static void Start(string scene = "Title")
+	{
+		PlayerPrefs.DeleteAll();
+		Host.Start();
+		if (scene != "Title") Engine.Boot(scene);
+		Host.Execute("wait 0");
+	}
+
+	public static List<string> Do(params string[] commands)
+	{
+		List<string> printed = commands.SelectMany(Host.Execute).ToList();
+		Assert.Empty(Engine.Exceptions);
+		return printed;
+	}
+
+	public static IEnumerable<TextMesh> Texts
+	{
+		get { return Engine.Objects.Select(o => o.GetComponent<TextMesh>()).Where(t => t != null); }
+	}
+
+	public static IEnumerable<T> All<T>() where T : Component
+	{
+		return Engine.Objects.Select(o => o.GetComponent<T>()).Where(c => c != null);
+	}
+
+	public static GameObject Find(string name)
+	{
+		return Engine.Objects.First(o => o.name == name);
+	}
+}
