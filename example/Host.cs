@@ -9,19 +9,16 @@ using UnityEngine;
 /// </summary>
 public static class Host
 {
-	static string shownScene;
-
 	public static void Start()
 	{
 		Scenes.Register();
 		Engine.Boot("Title");
 		Engine.Frame();
-		shownScene = null;
 	}
 
 	/// <summary>
-	/// Carries out one command and returns what it printed: the new scene's name, the sounds and
-	/// pages of its frames, or the screen.
+	/// Carries out one command and returns what it printed: the scenes, sounds and pages of its
+	/// frames, then the screen or a word on the command.
 	/// </summary>
 	public static List<string> Execute(string line)
 	{
@@ -68,12 +65,7 @@ public static class Host
 		{
 			printed.Add("unknown command: " + line.Trim() + " (click X Y, drag X1 Y1 X2 Y2, key K, wait S, show, quit)");
 		}
-		if (Engine.SceneName != shownScene)
-		{
-			shownScene = Engine.SceneName;
-			printed.Insert(0, "scene: " + shownScene);
-		}
-		printed.InsertRange(printed.Count > 0 && printed[0].StartsWith("scene: ") ? 1 : 0, Engine.Output);
+		printed.InsertRange(0, Engine.Output);
 		Engine.Output.Clear();
 		return printed;
 	}

@@ -9,11 +9,13 @@ using Xunit;
 static class Play
 {
 	/// <summary>
-	/// A first run: no saved preferences, the host's scenes, the given scene loaded.
+	/// A first run: no saved preferences but those that prepare sets, the host's scenes, the given
+	/// scene loaded.
 	/// </summary>
-	public static void Start(string scene = "Title")
+	public static void Start(string scene = "Title", System.Action prepare = null)
 	{
 		PlayerPrefs.DeleteAll();
+		prepare?.Invoke();
 		Host.Start();
 		if (scene != "Title") Engine.Boot(scene);
 		Host.Execute("wait 0");

@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static int templateDepth;
         internal static string levelToLoad;
 
-        /// <summary>What the frames played or opened: "sound: clip" and "open: url" lines.</summary>
+        /// <summary>What the frames did: "scene: name", "sound: clip" and "open: url" lines.</summary>
         public static readonly List<string> Output = new List<string>();
         public static string SceneName { get; private set; }
         /// <summary>The exceptions that scripts threw, logged as Unity does.</summary>
@@ -62,6 +62,7 @@ namespace UnityEngine
             objects.RemoveAll(o => o.destroyed);
             invokes.RemoveAll(c => c.target.gameObject.destroyed);
             SceneName = sceneName;
+            Output.Add("scene: " + sceneName);
             if (scenes.TryGetValue(sceneName, out Action build)) build();
             else Debug.LogError("Level '" + sceneName + "' is not registered; an empty scene is loaded.");
             foreach (GameObject o in objects.ToList())
