@@ -78,15 +78,14 @@ namespace UnityEngine
         /// <summary>Awake, once, for every behaviour of the object and its children.</summary>
         internal static void Wake(GameObject o)
         {
-            foreach (Component c in o.components.ToList())
+            if (!o.awake)
             {
-                if (c is MonoBehaviour b)
+                o.awake = true;
+                foreach (Component c in o.components.ToList())
                 {
-                    if (b.awoken) continue;
-                    b.awoken = true;
-                    b.Send("Awake");
+                    if (c is MonoBehaviour b) b.Send("Awake");
+                    else c.Live();
                 }
-                else c.Live();
             }
             foreach (Transform child in o.transform.children.ToList()) Wake(child.gameObject);
         }

@@ -46,7 +46,7 @@ namespace UnityEngine
         public Transform transform;
         internal readonly List<Component> components = new List<Component>();
         internal bool keepOnLoad;
-        internal bool live;
+        internal bool awake;
 
         public GameObject() : this("New Game Object") { }
 
@@ -55,11 +55,7 @@ namespace UnityEngine
         {
             this.name = name;
             transform = AddComponent<Transform>();
-            if (Engine.templateDepth == 0)
-            {
-                live = true;
-                Engine.objects.Add(this);
-            }
+            if (Engine.templateDepth == 0) Engine.objects.Add(this);
         }
 
         public T AddComponent<T>() where T : Component, new()
@@ -138,7 +134,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started;
+        internal bool started;
 
         public void Invoke(string methodName, float time)
         {
