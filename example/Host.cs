@@ -37,11 +37,12 @@ public static class Host
 		}
 		else if (command == "drag" && numbersOk && numbers.Length == 4)
 		{
+			Vector2 to = new Vector2(numbers[2], numbers[3]);
 			Engine.MouseDown(new Vector2(numbers[0], numbers[1]));
 			Engine.Frame();
-			Engine.MouseMove(new Vector2(numbers[2], numbers[3]));
+			Engine.MouseMove(to);
 			Engine.Frame();
-			Engine.MouseUp(new Vector2(numbers[2], numbers[3]));
+			Engine.MouseUp(to);
 			Engine.Frame();
 		}
 		else if (command == "key" && words.Length == 2 && Enum.TryParse(words[1], true, out KeyCode key) && key != KeyCode.None)
