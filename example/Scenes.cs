@@ -34,7 +34,7 @@ public static class Scenes
 				Button("Web", 4, -3, Target.Web, "http://studio.example"),
 			};
 			s.Version = Enter(Text("Version", 5, -4.5f, null, "Version "), Dir.Bottom, Dir.Bottom);
-			s.Leavers = s.Buttons.Append(Enter(Text("Kana Match", 0, 3), Dir.Top, Dir.Top)).Append(s.Version).ToArray();
+			s.Leavers = s.Buttons.Append(Enter(Text("Title", 0, 3), Dir.Top, Dir.Top)).Append(s.Version).ToArray();
 			s.Subtitle = Engine.Template(() =>
 			{
 				GameObject subtitle = Enter(Text("Subtitle", 0, 2), Dir.Ignore, Dir.Top);

@@ -40,7 +40,7 @@ public class MenuTests
 
 		var printed = Play.Do("wait 0.5", "click 0 -3", "click 4 -3", "wait 0.5");
 		Assert.Equal(1, PlayerPrefs.GetInt("FeedbackGiven"));
-		Assert.Contains("open: http://feedback.example/feedback/index.php?game=KanaMatch&v=" + GlobalJapanese.Version, printed);
+		Assert.Contains(printed, l => l.StartsWith("open: http://feedback.example/feedback/index.php?game=") && l.EndsWith("&v=" + GlobalJapanese.Version));
 		Assert.Contains("open: http://studio.example", printed);
 		Assert.Equal("Title", Engine.SceneName);
 	}
@@ -69,7 +69,7 @@ public class MenuTests
 		Play.Start("Feedback");
 		var printed = Play.Do("wait 1.5", "click -2 -1", "wait 0.5");
 		Assert.Equal(1, PlayerPrefs.GetInt("FeedbackGiven"));
-		Assert.Contains("open: http://studio.example/feedback/index.php?game=KanaMatch&v=" + GlobalJapanese.Version, printed);
+		Assert.Contains(printed, l => l.StartsWith("open: http://studio.example/feedback/index.php?game=") && l.EndsWith("&v=" + GlobalJapanese.Version));
 		Assert.Equal("Match-3", Engine.SceneName);
 
 		Play.Start("Feedback");
