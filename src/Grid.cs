@@ -809,11 +809,11 @@ public class Grid : MonoBehaviour
             }
         }
 
-        // Special tiles are placed only when the scene gives a target colour; otherwise the
-        // counters stay and carry over to later refills.
+        // Special tiles are placed only when the scene gives a target colour and only on open
+        // cells; otherwise the counters stay and carry over to later refills.
         if (MyScene.GetComponent<SceneMatch>().GetBackgroundFromTargetKana() != -1)
         {
-            for (int i = 0; i < fourInARows + fiveInARows; i++)
+            for (int i = 0; i < fourInARows + fiveInARows && allWhites.Count > 0; i++)
             {
                 //get a random point from all opens available
                 int r = UnityEngine.Random.Range(0, allWhites.Count);

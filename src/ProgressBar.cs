@@ -31,6 +31,7 @@ public class ProgressBar : MonoBehaviour {
     public float TimeLeft { get { return timeLeft; } }
 
     SpriteRenderer spriteRenderer;
+    private Sprite builtSprite;
     
 	void Start ()
     {
@@ -89,7 +90,7 @@ public class ProgressBar : MonoBehaviour {
 
     /// <summary>
     /// Builds a new sprite from the stored full texture each call, so the size always scales from
-    /// the original rect.
+    /// the original rect, and destroys the one it built the call before.
     /// </summary>
     private void SetImageSize()
     {
@@ -108,7 +109,9 @@ public class ProgressBar : MonoBehaviour {
                 break;
         }
 
-        spriteRenderer.sprite = Sprite.Create(texture, rect, pivot);
+        Sprite oldSprite = builtSprite;
+        builtSprite = spriteRenderer.sprite = Sprite.Create(texture, rect, pivot);
+        if (oldSprite != null) { Destroy(oldSprite); }
     }
 
     /// <summary>

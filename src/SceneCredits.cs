@@ -91,7 +91,7 @@ public class SceneCredits : MonoBehaviour {
         {
             return;
         }
-        GameObject creditText = new GameObject();
+        GameObject creditText;
         if (credits[offset].StartsWith("*"))
         {
             creditText = (GameObject)Instantiate(CreditGroupBase);

@@ -108,9 +108,9 @@ public class SetTextThroughPlayerPref : MonoBehaviour
 							fCurr = Mathf.Lerp( fCurr, (float)iTarget, Time.deltaTime * LerpMod );
 							Debug.Log ("fCurr: " + fCurr );
 							// Lerp never quite reaches the target, so the value snaps to it once
-							// the int part is one below; a target of 50 snaps when fCurr passes
-							// 49.
-							if( (iTarget - 1) == (int)fCurr )
+							// the int part reaches one below it; a target of 50 snaps when fCurr
+							// passes 49, a target of 0 at once.
+							if( (iTarget - 1) <= (int)fCurr )
 							{
 								fCurr = iTarget;
 								LerpMod = 0;

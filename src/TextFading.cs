@@ -47,6 +47,7 @@ public class TextFading : MonoBehaviour
 		// instant fade.
 		this.delta = delta/FadeInTime;
 		fadingIn = true;
+		fadingOut = false;
 	}
 	
 	public void FadeOut()
@@ -54,5 +55,6 @@ public class TextFading : MonoBehaviour
 		float delta = this.text.color.a;
 		this.delta = delta/FadeOutTime;
 		fadingOut = true;
+		fadingIn = false;
 	}
 }

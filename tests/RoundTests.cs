@@ -157,6 +157,37 @@ public class RoundTests
 		Assert.True(done);
 		Play.Do("wait 1.5");
 		Assert.Equal(GlobalJapanese.GetEnglish(1), word.GetComponent<TextMesh>().text);
+		Assert.Equal(1, word.GetComponent<TextMesh>().color.a);
+	}
+
+	static void Settle()
+	{
+		Play.Do("wait 0.3");
+		for (int step = 0; step < 100 && !Play.All<Grid>().Single().AllIsStill; step++) Play.Do("wait 0.1");
+	}
+
+	[Fact]
+	public void SpecialTilesHeldWhileTheWordLeavesGoOnlyToOpenCells()
+	{
+		Landed();
+		WordDisplayer word = Play.All<WordDisplayer>().Single();
+		Animation[] chunks = Play.All<WordDisplayerChunk>().Select(c => c.GetComponent<Animation>()).ToArray();
+		foreach (Animation chunk in chunks) chunk.Length = 100;
+		word.Die();
+		for (int i = 0; i < 2; i++)
+		{
+			PaintLineOf(5, 0);
+			Play.Do(Swap(5));
+			Settle();
+		}
+		Assert.DoesNotContain(Play.All<TileScript>(), t => t.MyType != TileScript.TileType.None);
+		foreach (Animation chunk in chunks) chunk.Length = 0;
+		Play.Do("wait 0.1");
+		Assert.Equal(GlobalJapanese.GetEnglish(1), word.GetComponent<TextMesh>().text);
+		PaintLineOf(3, 0);
+		Play.Do(Swap(3));
+		Settle();
+		Assert.Equal(64, Play.All<TileScript>().Count());
 	}
 
 	[Fact]
