@@ -163,7 +163,7 @@ public class RoundTests
 	static void Settle()
 	{
 		Play.Do("wait 0.3");
-		for (int step = 0; step < 100 && !Play.All<Grid>().Single().AllIsStill; step++) Play.Do("wait 0.1");
+		for (int step = 0; step < 100 && !Still(); step++) Play.Do("wait 0.1");
 	}
 
 	[Fact]
