@@ -576,7 +576,6 @@ public class Grid : MonoBehaviour
 						// The run colour is read from the next cell; inside a run of three or more
 						// it equals the pivot colour.
 						int bgID = tiles[c+count, r].GetComponent<TileScript>().MyBackground;
-						TileScript.TileMode tsm = tiles[c + count, r].GetComponent<TileScript>().MyMode;
 
                         while (c + count < Columns &&
                             tiles[c + count, r].GetComponent<TileScript>().MyBackground == pivotTile &&

@@ -44,7 +44,7 @@ public class ProgressBar : MonoBehaviour {
     /// </summary>
     void Init()
     {
-        SpriteRenderer spriteRenderer = (SpriteRenderer)gameObject.GetComponent<SpriteRenderer>();
+        SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
 
         texture = spriteRenderer.sprite.texture;
 
@@ -94,7 +94,7 @@ public class ProgressBar : MonoBehaviour {
     /// </summary>
     private void SetImageSize()
     {
-        SpriteRenderer spriteRenderer = (SpriteRenderer)gameObject.GetComponent<SpriteRenderer>();
+        SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
 
         Rect rect = spriteRenderer.sprite.rect;
         switch (MyPivotArea)

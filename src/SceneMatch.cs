@@ -351,7 +351,7 @@ public class SceneMatch : MonoBehaviour {
     private void IncreaseScoreMultiplier()
     {
         // Each step adds exactly 0.1 to the base multiplier, with no upper bound.
-        baseMultiplier += 1m * .1m;
+        baseMultiplier += .1m;
         MultiplierText.GetComponent<TextMesh>().text = baseMultiplier + " x";
         MultiplierText.GetComponent<Animation>().Play("bulge");
     }

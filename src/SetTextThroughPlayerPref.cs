@@ -75,7 +75,7 @@ public class SetTextThroughPlayerPref : MonoBehaviour
 			}	
 			else
 			{
-				fCurr = (float)iTarget;
+				fCurr = iTarget;
 			}	
 		}
 		SetText();
@@ -105,7 +105,7 @@ public class SetTextThroughPlayerPref : MonoBehaviour
 					switch( dataType )
 					{
 						case DataType.Int:
-							fCurr = Mathf.Lerp( fCurr, (float)iTarget, Time.deltaTime * LerpMod );
+							fCurr = Mathf.Lerp( fCurr, iTarget, Time.deltaTime * LerpMod );
 							Debug.Log ("fCurr: " + fCurr );
 							// Lerp never quite reaches the target, so the value snaps to it once
 							// the int part reaches one below it; a target of 50 snaps when fCurr

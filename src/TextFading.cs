@@ -42,18 +42,16 @@ public class TextFading : MonoBehaviour
 	{
 		// The rate scales by the alpha still to change, so a fade from half alpha still takes
 		// FadeInTime.
-		float delta = 1 - text.color.a;
 		// A zero FadeInTime or FadeOutTime gives an infinite rate, which the clamp turns into an
 		// instant fade.
-		this.delta = delta/FadeInTime;
+		delta = (1 - text.color.a)/FadeInTime;
 		fadingIn = true;
 		fadingOut = false;
 	}
 	
 	public void FadeOut()
 	{
-		float delta = this.text.color.a;
-		this.delta = delta/FadeOutTime;
+		delta = text.color.a/FadeOutTime;
 		fadingOut = true;
 		fadingIn = false;
 	}
