@@ -838,11 +838,11 @@ public class Grid : MonoBehaviour
                     {
                         if (usedTiles[i].x == x && usedTiles[i].y == y)
                         {
-                            //overide w/ a scene set tile
-                            int bgOveride = MyScene.GetComponent<SceneMatch>().GetBackgroundFromTargetKana();
-                            if (bgOveride != -1)
+                            //override w/ a scene set tile
+                            int bgOverride = MyScene.GetComponent<SceneMatch>().GetBackgroundFromTargetKana();
+                            if (bgOverride != -1)
                             {
-                                bg = bgOveride;
+                                bg = bgOverride;
 
                                 //choice between an 4,or a5
                                 if (RandomMatchedFourOrFive())
@@ -1092,31 +1092,31 @@ public class Grid : MonoBehaviour
         for (int i = 0; i < hintIDs.Count; i++)
 		{
 			hints.Add((GameObject)Instantiate(hint));
-			int count = hints.Count-1;
+			int last = hints.Count-1;
 
 			switch (possibleHints[hintIDs[i]].dir)
 			{
 				case HintBase.Direction.Up:
-					hints[count].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y - 1);
+					hints[last].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y - 1);
 					// The arrow is rotated by direction; Right keeps the prefab's own facing, so
 					// the prefab is taken to point right.
-					hints[count].transform.Rotate(0,0,90);
+					hints[last].transform.Rotate(0,0,90);
                     break;
 
 
 				case HintBase.Direction.Down:
-					hints[count].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y + 1);
-					hints[count].transform.Rotate(0,0,270);
+					hints[last].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y + 1);
+					hints[last].transform.Rotate(0,0,270);
                     break;
 
 
 				case HintBase.Direction.Right:
-					hints[count].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x + 1, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y);
+					hints[last].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x + 1, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y);
                     break;
 
 				case HintBase.Direction.Left:
-					hints[count].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x - 1, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y);
-					hints[count].transform.Rotate(0,0,180);
+					hints[last].transform.position = GetPositionBetween(possibleHints[hintIDs[i]].x - 1, possibleHints[hintIDs[i]].y, possibleHints[hintIDs[i]].x, possibleHints[hintIDs[i]].y);
+					hints[last].transform.Rotate(0,0,180);
 					break;
 
 

@@ -17,12 +17,12 @@ public class RiseFadeDie : MonoBehaviour {
         fadeTimer += Time.deltaTime;
         if (fadeTimer > VisibleTime)
         {
-            TextMesh spriteRenderer = GetComponent<TextMesh>();
+            TextMesh textMesh = GetComponent<TextMesh>();
 
             // Lerping toward a target just below zero lets alpha actually reach zero so the object
             // gets destroyed.
-            spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, Mathf.Lerp(spriteRenderer.color.a, -0.05f, Time.deltaTime / FadeTime));
-            if (spriteRenderer.color.a <= 0)
+            textMesh.color = new Color(textMesh.color.r, textMesh.color.g, textMesh.color.b, Mathf.Lerp(textMesh.color.a, -0.05f, Time.deltaTime / FadeTime));
+            if (textMesh.color.a <= 0)
             {
                 Destroy(this.gameObject);
             }

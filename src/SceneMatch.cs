@@ -195,8 +195,8 @@ public class SceneMatch : MonoBehaviour {
         {
             // Must run before the matches are cleared, since it reads the same match list.
             int firstIDToPlay = CheckWordMatching();
-            int maxPlayCount = -1;
-            int maxPlayOffset = 0;
+            int idToPlay = -1;
+            int maxMatchCount = 0;
             for (int i = 0; i < gameGridCode.Matches.Count; i++)
             {
                 // regular matching
@@ -219,22 +219,22 @@ public class SceneMatch : MonoBehaviour {
                 {
                     // With no word progress the sound played is the kana of the largest match; the
                     // first largest wins ties.
-                    if (gameGridCode.Matches[i].Count > maxPlayOffset)
+                    if (gameGridCode.Matches[i].Count > maxMatchCount)
                     {
-                        maxPlayCount = gameGridCode.Matches[i].BackgroundID;
-                        maxPlayOffset = gameGridCode.Matches[i].Count;
+                        idToPlay = gameGridCode.Matches[i].BackgroundID;
+                        maxMatchCount = gameGridCode.Matches[i].Count;
                     }
                 }
             }
             if (firstIDToPlay != -1)
             {
-                maxPlayCount = firstIDToPlay;
+                idToPlay = firstIDToPlay;
             }
-            if (maxPlayCount != -1)
+            if (idToPlay != -1)
             {
                 // The background ID maps to a kana through CurrentKanaList, then to the sound name
                 // through KanaKeyList.
-                audio.PlayOneShot(myKanaSounds.GetSound(GlobalJapanese.KanaKeyList[GlobalJapanese.CurrentKanaList[maxPlayCount]]));
+                audio.PlayOneShot(myKanaSounds.GetSound(GlobalJapanese.KanaKeyList[GlobalJapanese.CurrentKanaList[idToPlay]]));
             }
             gameGridCode.Matches.Clear();
         }
@@ -357,23 +357,23 @@ public class SceneMatch : MonoBehaviour {
     }
     private void AddTime(TimeBoostReason reason, int amount)
     {
-        float secons = 0.0f;
+        float seconds = 0.0f;
         switch (reason)
         {
             case TimeBoostReason.RemovedAllTiles:
-                secons = 5.0f;
+                seconds = 5.0f;
                 break;
             case TimeBoostReason.CreatedWord:
-                secons = amount * TimePerKana;
+                seconds = amount * TimePerKana;
                 break;
         }
 
-        totalTime += secons;
-        timerCode.AddTime(secons);
+        totalTime += seconds;
+        timerCode.AddTime(seconds);
 
         GameObject addedTime = (GameObject)Instantiate(AddedTimeText);
         // Shows the added seconds as a rising text such as "+5 Sec".
-        addedTime.GetComponent<RiseFadeDie>().SetText("+" + secons + " Sec");
+        addedTime.GetComponent<RiseFadeDie>().SetText("+" + seconds + " Sec");
     }
 
     /// <summary>
