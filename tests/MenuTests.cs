@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1, 5 and 6: the title, feedback and credits screens.
+/// The title, feedback and credits screens.
 /// </summary>
 public class MenuTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 and 4: the tutorial and the results screen.
+/// The tutorial and the results screen.
 /// </summary>
 public class ResultsTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 3: the round, played through the host's "Match-3" scene.
+/// The round, played through the host's "Match-3" scene.
 /// </summary>
 public class RoundTests
 {
