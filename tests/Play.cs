@@ -30,7 +30,7 @@ static class Play
 
 	public static IEnumerable<TextMesh> Texts
 	{
-		get { return Engine.Objects.Select(o => o.GetComponent<TextMesh>()).Where(t => t != null); }
+		get { return All<TextMesh>(); }
 	}
 
 	public static IEnumerable<T> All<T>() where T : Component
