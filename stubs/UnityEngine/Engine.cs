@@ -13,6 +13,9 @@ namespace UnityEngine
             public string method;
             public float due;
             public float rate;
+
+            /// <summary>Its behaviour or the behaviour's object is destroyed.</summary>
+            public bool Dead { get { return target.destroyed || target.gameObject.destroyed; } }
         }
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -60,7 +63,7 @@ namespace UnityEngine
             foreach (GameObject o in objects.ToList())
                 if (!Root(o).keepOnLoad) Kill(o);
             objects.RemoveAll(o => o.destroyed);
-            invokes.RemoveAll(c => c.target.gameObject.destroyed);
+            invokes.RemoveAll(c => c.Dead);
             SceneName = sceneName;
             Output.Add("scene: " + sceneName);
             if (scenes.TryGetValue(sceneName, out Action build)) build();
@@ -112,7 +115,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) b.Send("Update");
             foreach (Call call in invokes.Where(c => c.due <= Time.time).OrderBy(c => c.due).ToList())
             {
-                if (call.target.destroyed || call.target.gameObject.destroyed || !invokes.Contains(call)) continue;
+                if (call.Dead || !invokes.Contains(call)) continue;
                 if (call.rate > 0) call.due += call.rate;
                 else invokes.Remove(call);
                 call.target.Send(call.method);
@@ -143,7 +146,7 @@ namespace UnityEngine
                     }
                 }
                 objects.RemoveAll(o => o.destroyed);
-                invokes.RemoveAll(c => c.target.destroyed || c.target.gameObject.destroyed);
+                invokes.RemoveAll(c => c.Dead);
                 if (levelToLoad != null)
                 {
                     string next = levelToLoad;
